@@ -12,8 +12,8 @@ namespace AutoShutdown.Tests
     /// <summary>
     /// Runs the power actions against the stand-ins in stubs/, with PATH pointing at that folder
     /// alone so no real shutdown tool can be reached, and with no other test class running beside
-    /// it, since they start processes. On Windows the real tool would run, so
-    /// there the test does nothing.
+    /// it, since they start processes. On Windows the real tool would run, so there the test
+    /// does nothing.
     /// </summary>
     [CollectionDefinition(nameof(PowerServiceTests), DisableParallelization = true)]
     [Collection(nameof(PowerServiceTests))]
