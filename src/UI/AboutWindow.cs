@@ -35,8 +35,9 @@ namespace AutoShutdown.UI
             TextOptions.SetTextRenderingMode(this, TextRenderingMode.ClearType);
 
             // DragMove throws unless the left button is actually down, so the state is checked
-            // before calling it. Clicks on the close, OK and link elements also bubble here, but
-            // they close the window or open a browser first.
+            // before calling it. Clicks on the link elements also bubble here after opening a
+            // browser; the close and OK buttons mark their press handled, so no DragMove follows
+            // the Close.
             MouseLeftButtonDown += (s, e) => { if (e.ButtonState == MouseButtonState.Pressed) DragMove(); };
 
             try
@@ -109,7 +110,7 @@ namespace AutoShutdown.UI
             btnClose.MouseLeave += (s, e) => { btnClose.Background = Brushes.Transparent; if (btnClose.Child is TextBlock tb) tb.Foreground = new SolidColorBrush(ModernTheme.TextMuted); };
             // Handled on mouse-down, not on release, so a press on the button closes the dialog
             // immediately.
-            btnClose.MouseLeftButtonDown += (s, e) => { Close(); };
+            btnClose.MouseLeftButtonDown += (s, e) => { e.Handled = true; Close(); };
             Grid.SetColumn(btnClose, 1);
             topBar.Children.Add(btnClose);
 
@@ -238,7 +239,7 @@ namespace AutoShutdown.UI
             };
             btnOk.MouseEnter += (s, e) => { btnOk.Background = new SolidColorBrush(ModernTheme.PrimaryHover); };
             btnOk.MouseLeave += (s, e) => { btnOk.Background = new SolidColorBrush(ModernTheme.Primary); };
-            btnOk.MouseLeftButtonDown += (s, e) => { Close(); };
+            btnOk.MouseLeftButtonDown += (s, e) => { e.Handled = true; Close(); };
             Grid.SetColumn(btnOk, 1);
             footerGrid.Children.Add(btnOk);
 
