@@ -2656,9 +2656,11 @@ namespace AutoShutdown.UI
                 else
                 {
                     // Set before ExitApplication so the Close() inside it reaches base.OnClosing
-                    // instead of coming back here.
+                    // instead of coming back here. WPF refuses Close() on a window that is already
+                    // closing, so this close is cancelled and ExitApplication runs right after it.
                     _isExplicitExit = true;
-                    ExitApplication();
+                    e.Cancel = true;
+                    Dispatcher.BeginInvoke(new Action(ExitApplication));
                 }
             }
             else
