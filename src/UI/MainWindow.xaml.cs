@@ -2138,12 +2138,12 @@ namespace AutoShutdown.UI
                 TimeSpan remaining = _targetTime - DateTime.Now;
                 if (remaining.TotalSeconds <= 0)
                 {
-                    // Daily mode re-arms itself. TriggerAction clears _isRunning, so the flag is
-                    // set back to true and the target moves one day ahead. For example, 23:30
-                    // today becomes 23:30 tomorrow.
+                    // Daily mode re-arms itself. It runs the power action without TriggerAction,
+                    // so the task keeps its locked controls, Cancel button and password, and the
+                    // target moves one day ahead. For example, 23:30 today becomes 23:30 tomorrow.
                     if (_currentMode == 2)
                     {
-                        TriggerAction();
+                        PowerService.Execute(_selectedAction, true);
                         // Adds exactly one day to the previous target rather than to now, so the
                         // run time stays on the chosen clock time even if the tick fires a second
                         // late.
