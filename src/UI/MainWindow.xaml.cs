@@ -82,6 +82,7 @@ namespace AutoShutdown.UI
         private DateTime _targetTime;
         private TimeSpan _totalDuration;
         private bool _warningShown = false;
+        private bool _idleActionDone = false;
         private bool _isExplicitExit = false;
         public bool IsRunning => _isRunning;
         public DateTime TargetTime => _targetTime;
@@ -2204,16 +2205,26 @@ namespace AutoShutdown.UI
                 TimeSpan remainingIdle = targetIdle - idle;
                 if (remainingIdle.TotalSeconds <= 0)
                 {
-                    TriggerAction();
-                    // Tekrarlayan modda izleme devam eder (Recurring support)
+                    // The idle time stays above the target until the user is back, so a recurring
+                    // task fires once per idle spell and waits for input before it can fire again.
+                    if (_idleActionDone) return;
+                    // Tekrarlayan modda izleme devam eder (Recurring support). As in daily mode the
+                    // action runs without TriggerAction, so the task stays locked and protected.
                     if (_chkIdleRecurring != null && _chkIdleRecurring.IsChecked == true)
                     {
+                        PowerService.Execute(_selectedAction, true);
                         _isRunning = true; // İzlemeyi sürdür
                         _warningShown = false;
+                        _idleActionDone = true;
+                    }
+                    else
+                    {
+                        TriggerAction();
                     }
                     // Returning here skips updating the labels on the tick where the action fired.
                     return;
                 }
+                _idleActionDone = false;
 
                 // The idle timer shows total minutes and seconds. For example, 75 min 9 s left
                 // shows as 75:09.
