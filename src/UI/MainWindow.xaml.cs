@@ -2086,6 +2086,9 @@ namespace AutoShutdown.UI
         private void CancelShutdownTask()
         {
             _isRunning = false;
+            // A closed program's wait runs as a countdown; the program tab is still the one shown,
+            // so its mode comes back before the controls are unlocked.
+            if (_modePanels[4].Visibility == Visibility.Visible) _currentMode = 4;
             
             UpdateControlsRunningState(false);
             // The password is cleared on cancel, so the next task needs a new one if protection
@@ -2376,6 +2379,8 @@ namespace AutoShutdown.UI
             // The UI is reset to the idle state before the power call, because shutdown, sign-out
             // or sleep may not give control back.
             _isRunning = false;
+            // Brings the program mode back, as CancelShutdownTask does.
+            if (_modePanels[4].Visibility == Visibility.Visible) _currentMode = 4;
             
             UpdateControlsRunningState(false);
             _activeTaskPassword = "";
