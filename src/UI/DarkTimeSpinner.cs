@@ -186,8 +186,9 @@ namespace AutoShutdown.UI
                 }
                 OnTimeChanged();
             };
-            // Up/Down are marked handled so the TextBox does not also move the caret.
-            txt.KeyDown += (s, e) =>
+            // Up/Down are taken on the preview pass, before the TextBox handles them itself, and
+            // marked handled so the TextBox does not also move the caret.
+            txt.PreviewKeyDown += (s, e) =>
             {
                 if (e.Key == Key.Up)
                 {

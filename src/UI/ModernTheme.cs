@@ -575,7 +575,7 @@ namespace AutoShutdown.UI
                 }
             };
 
-            _txtValue.KeyDown += (s, e) =>
+            _txtValue.PreviewKeyDown += (s, e) =>
             {
                 if (e.Key == Key.Up)
                 {
