@@ -53,7 +53,7 @@ namespace AutoShutdown.Services
             {
                 try
                 {
-                    if (backgroundSystemApps.Contains(p.ProcessName.ToLower()))
+                    if (backgroundSystemApps.Contains(p.ProcessName.ToLowerInvariant()))
                     {
                         // Prevents a duplicate when a listed background app also has a visible
                         // window and was added in the first pass.

@@ -325,11 +325,11 @@ namespace AutoShutdown.UI
             // Matching is a case-insensitive substring search on the process name or the window
             // title, with an empty title skipped. Name is assumed to be non-null. For example,
             // "chr" matches the name "chrome".
-            string q = (query ?? "").ToLower().Trim();
+            string q = (query ?? "").ToLowerInvariant().Trim();
 
             List<ProcessInfoItem> filtered = string.IsNullOrEmpty(q) 
                 ? _allProcesses 
-                : _allProcesses.Where(p => p.Name.ToLower().Contains(q) || (!string.IsNullOrEmpty(p.Title) && p.Title.ToLower().Contains(q))).ToList();
+                : _allProcesses.Where(p => p.Name.ToLowerInvariant().Contains(q) || (!string.IsNullOrEmpty(p.Title) && p.Title.ToLowerInvariant().Contains(q))).ToList();
 
             // An empty result shows a message row instead of an empty panel.
             if (filtered.Count == 0)
