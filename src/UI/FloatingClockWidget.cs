@@ -460,30 +460,32 @@ namespace AutoShutdown.UI
         }
 
         /// <summary>
-        /// Snaps the window to a corner with a 24-pixel gap. For example, with a 1920-wide screen
-        /// and the 236-wide widget, Left = 1920 - 236 - 24 = 1660. With a 1040-high work area and
-        /// Height 168, Top = 1040 - 168 - 24 = 848.
+        /// Snaps the window to a corner of the work area with a 24-pixel gap. For example, with a
+        /// work area 1920 wide and the 236-wide widget, Left = 1920 - 236 - 24 = 1660. With a
+        /// work area ending at 1040 and Height 168, Top = 1040 - 168 - 24 = 848.
         /// </summary>
         public void SetPosition(WidgetCorner corner)
         {
-            double screenW = SystemParameters.PrimaryScreenWidth;
-            // WorkArea excludes the taskbar, so the bottom corners sit above it.
-            double screenH = SystemParameters.WorkArea.Height;
+            // WorkArea excludes the taskbar on whichever edge it is docked, so no corner sits
+            // under it.
+            Rect area = SystemParameters.WorkArea;
+            double screenW = area.Right;
+            double screenH = area.Bottom;
 
             switch (corner)
             {
                 case WidgetCorner.TopLeft:
-                    Left = 24;
-                    Top = 24;
+                    Left = area.Left + 24;
+                    Top = area.Top + 24;
                     break;
                 case WidgetCorner.TopRight:
                     // This uses this.Width, the requested size. It stays in step with the fixed
                     // Width set in the constructor.
                     Left = screenW - this.Width - 24;
-                    Top = 24;
+                    Top = area.Top + 24;
                     break;
                 case WidgetCorner.BottomLeft:
-                    Left = 24;
+                    Left = area.Left + 24;
                     // Height changes between 168 and 120 when the target box is toggled. A bottom
                     // snap uses the height in effect at the time of the call and is not redone
                     // after a later toggle.
