@@ -25,6 +25,9 @@ namespace AutoShutdown.Services
         [DllImport("kernel32.dll", ExactSpelling = true)]
         private static extern IntPtr GetCurrentProcess();
 
+        [DllImport("kernel32.dll", SetLastError = true)]
+        private static extern bool CloseHandle(IntPtr h);
+
         [DllImport("advapi32.dll", ExactSpelling = true, SetLastError = true)]
         private static extern bool OpenProcessToken(IntPtr h, int acc, ref IntPtr phtok);
 
@@ -69,6 +72,7 @@ namespace AutoShutdown.Services
                     {
                         AdjustTokenPrivileges(hToken, false, ref tp, 0, IntPtr.Zero, IntPtr.Zero);
                     }
+                    CloseHandle(hToken);
                 }
             }
             catch
@@ -134,12 +138,15 @@ namespace AutoShutdown.Services
                             }
                             break;
                         case PowerAction.Hibernate:
-                            // The catch only fires if RunCommand throws, and RunCommand swallows
-                            // its own errors, so a failing "shutdown /h" does not reach the
-                            // fallback.
+                            // The API fallback runs when "shutdown /h" cannot start or exits
+                            // with an error code, so this waits for the tool, unlike RunCommand.
                             try
                             {
-                                RunCommand("shutdown", "/h");
+                                using (Process p = Process.Start(new ProcessStartInfo("shutdown", "/h") { CreateNoWindow = true, UseShellExecute = false }))
+                                {
+                                    p.WaitForExit();
+                                    if (p.ExitCode != 0) SetSuspendState(true, force, false);
+                                }
                             }
                             catch
                             {
