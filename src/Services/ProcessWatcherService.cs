@@ -81,11 +81,14 @@ namespace AutoShutdown.Services
             try
             {
                 // With an id, only that exact process is checked; GetProcessById throws when it is
-                // gone, which the catch turns into false.
+                // gone, which the catch turns into false. The Process is disposed, so each timer
+                // tick releases its handle.
                 if (processId != null && processId > 0)
                 {
-                    var p = Process.GetProcessById(processId.Value);
-                    return (p != null && !p.HasExited);
+                    using (var p = Process.GetProcessById(processId.Value))
+                    {
+                        return (p != null && !p.HasExited);
+                    }
                 }
                 else
                 {
@@ -93,6 +96,12 @@ namespace AutoShutdown.Services
                     var processes = Process.GetProcessesByName(processName);
                     return processes.Length > 0;
                 }
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+                // The process exists but may not be queried, such as one running elevated, so it
+                // is still running.
+                return true;
             }
             catch
             {
