@@ -17,6 +17,7 @@ namespace AutoShutdown.UI
         private TextBlock _lblDate;
         private Popup _popup;
         private Border _popBorder;
+        private Window _hookedWindow;
         /// <summary>
         /// Holds only a date: the setter strips the time of day.
         /// </summary>
@@ -116,12 +117,13 @@ namespace AutoShutdown.UI
             // The window is only reachable once the control is loaded. Since StaysOpen is true,
             // the popup is closed here on a click that lands outside both the box and the
             // calendar, by testing the click point against each element's own bounds. The handler
-            // is attached each time Loaded fires.
+            // is attached once per window, however often Loaded fires.
             Loaded += (s, e) =>
             {
                 var window = Window.GetWindow(this);
-                if (window != null)
+                if (window != null && window != _hookedWindow)
                 {
+                    _hookedWindow = window;
                     window.PreviewMouseDown += (ws, we) =>
                     {
                         if (_popup != null && _popup.IsOpen)

@@ -184,6 +184,7 @@ namespace AutoShutdown.UI
         private TextBlock _lblText;
         private TextBlock _lblArrow;
         private System.Windows.Controls.Primitives.Popup _popup;
+        private Window _hookedWindow;
         private Border _popupBorder;
         private StackPanel _itemsPanel;
         private List<string> _items;
@@ -224,12 +225,14 @@ namespace AutoShutdown.UI
 
             BuildUI();
 
-            // Close popup if clicked outside
+            // Close popup if clicked outside. The handler is attached once per window, however
+            // often Loaded fires.
             this.Loaded += (s, e) =>
             {
                 var window = Window.GetWindow(this);
-                if (window != null)
+                if (window != null && window != _hookedWindow)
                 {
+                    _hookedWindow = window;
                     // The popup uses StaysOpen = true, so it never closes on its own when the user
                     // clicks elsewhere; this preview handler sees every mouse press in the window
                     // and closes it when the press lands outside both the box and the list.
