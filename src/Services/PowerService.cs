@@ -140,15 +140,18 @@ namespace AutoShutdown.Services
                         case PowerAction.Hibernate:
                             // The API fallback runs when "shutdown /h" cannot start or exits
                             // with an error code, so this waits for the tool, unlike RunCommand.
+                            bool hibernated = false;
                             try
                             {
                                 using (Process p = Process.Start(new ProcessStartInfo("shutdown", "/h") { CreateNoWindow = true, UseShellExecute = false }))
                                 {
                                     p.WaitForExit();
-                                    if (p.ExitCode != 0) SetSuspendState(true, force, false);
+                                    hibernated = p.ExitCode == 0;
                                 }
                             }
-                            catch
+                            catch { }
+
+                            if (!hibernated)
                             {
                                 SetSuspendState(true, force, false);
                             }
