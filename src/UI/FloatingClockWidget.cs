@@ -469,8 +469,6 @@ namespace AutoShutdown.UI
             // WorkArea excludes the taskbar on whichever edge it is docked, so no corner sits
             // under it.
             Rect area = SystemParameters.WorkArea;
-            double screenW = area.Right;
-            double screenH = area.Bottom;
 
             switch (corner)
             {
@@ -481,7 +479,7 @@ namespace AutoShutdown.UI
                 case WidgetCorner.TopRight:
                     // This uses this.Width, the requested size. It stays in step with the fixed
                     // Width set in the constructor.
-                    Left = screenW - this.Width - 24;
+                    Left = area.Right - this.Width - 24;
                     Top = area.Top + 24;
                     break;
                 case WidgetCorner.BottomLeft:
@@ -489,11 +487,11 @@ namespace AutoShutdown.UI
                     // Height changes between 168 and 120 when the target box is toggled. A bottom
                     // snap uses the height in effect at the time of the call and is not redone
                     // after a later toggle.
-                    Top = screenH - this.Height - 24;
+                    Top = area.Bottom - this.Height - 24;
                     break;
                 case WidgetCorner.BottomRight:
-                    Left = screenW - this.Width - 24;
-                    Top = screenH - this.Height - 24;
+                    Left = area.Right - this.Width - 24;
+                    Top = area.Bottom - this.Height - 24;
                     break;
             }
         }
