@@ -164,12 +164,12 @@ namespace AutoShutdown.UI
             
             // The "=" button and the context-menu item both call ToggleTargetVisibility, so they
             // share one state.
-            TextBlock htmlIconBtn = CreateMiniLinkButton("=", Color.FromRgb(0, 255, 128), () => ToggleTargetVisibility());
-            htmlIconBtn.ToolTip = "Kapanma Saatini Gizle / Göster";
-            htmlIconBtn.FontSize = 14;
-            htmlIconBtn.FontWeight = FontWeights.Bold;
-            htmlIconBtn.Margin = new Thickness(0, 0, 8, 0);
-            rightPanel.Children.Add(htmlIconBtn);
+            TextBlock targetToggleBtn = CreateMiniLinkButton("=", Color.FromRgb(0, 255, 128), () => ToggleTargetVisibility());
+            targetToggleBtn.ToolTip = "Kapanma Saatini Gizle / Göster";
+            targetToggleBtn.FontSize = 14;
+            targetToggleBtn.FontWeight = FontWeights.Bold;
+            targetToggleBtn.Margin = new Thickness(0, 0, 8, 0);
+            rightPanel.Children.Add(targetToggleBtn);
 
             // Hide keeps the window and its timer alive, so the same instance can be shown again.
             TextBlock closeBtn = CreateMiniLinkButton("✕", Color.FromRgb(255, 90, 80), () => this.Hide());
