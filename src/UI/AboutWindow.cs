@@ -91,11 +91,11 @@ namespace AutoShutdown.UI
             topBar.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
             topBar.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
 
-            StackPanel topButtons = new StackPanel { Orientation = Orientation.Horizontal, VerticalAlignment = VerticalAlignment.Center };
+            StackPanel titlePanel = new StackPanel { Orientation = Orientation.Horizontal, VerticalAlignment = VerticalAlignment.Center };
             TextBlock aboutTitle = new TextBlock { Text = LanguageService.AboutTitle, FontSize = 13.5, FontWeight = FontWeights.SemiBold, Foreground = new SolidColorBrush(ModernTheme.TextSecondary), VerticalAlignment = VerticalAlignment.Center };
-            topButtons.Children.Add(aboutTitle);
-            Grid.SetColumn(topButtons, 0);
-            topBar.Children.Add(topButtons);
+            titlePanel.Children.Add(aboutTitle);
+            Grid.SetColumn(titlePanel, 0);
+            topBar.Children.Add(titlePanel);
 
             Border btnClose = new Border
             {
