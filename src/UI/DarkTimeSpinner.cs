@@ -161,7 +161,6 @@ namespace AutoShutdown.UI
             // reach the box; pasted text does not pass through this event.
             txt.PreviewTextInput += (s, e) =>
             {
-                int _;
                 e.Handled = !int.TryParse(e.Text, out _);
             };
             txt.GotFocus += (s, e) => 
