@@ -313,7 +313,7 @@ namespace AutoShutdown.UI
             int firstCol = (int)firstDayOfView.DayOfWeek;
             int daysInMonth = DateTime.DaysInMonth(_viewMonth.Year, _viewMonth.Month);
 
-            for (int e = 0; e < firstCol; e++)
+            for (int blank = 0; blank < firstCol; blank++)
             {
                 _calendarDaysGrid.Children.Add(new Border { Height = 28 });
             }
