@@ -30,8 +30,8 @@ namespace AutoShutdown.UI
             Title = LanguageService.T("BRARENEX Auto Shutdown Uyarısı", "BRARENEX Auto Shutdown Warning");
             // The final size is 534 by 274 pixels, including the 12-pixel transparent margin used
             // for the shadow on each side.
-            Width = 482 + 52;
-            Height = 330 - 56;
+            Width = 534;
+            Height = 274;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             Topmost = true;
             WindowStyle = WindowStyle.None;
