@@ -23,9 +23,9 @@ namespace AutoShutdown.Services
         {
             var list = new List<ProcessInfoItem>();
             // The same snapshot is walked twice, so a process started in between is not listed.
-            var visibleCandidateProcesses = Process.GetProcesses();
+            var allProcesses = Process.GetProcesses();
             
-            foreach (var p in visibleCandidateProcesses)
+            foreach (var p in allProcesses)
             {
                 try
                 {
@@ -48,12 +48,12 @@ namespace AutoShutdown.Services
 
             // These names are added even without a window title, so tray or background apps can
             // still be watched; matching is by lower-cased process name.
-            var backgroundSystemApps = new HashSet<string> { "steam", "epicgameslauncher", "qbittorrent", "utorrent", "idman", "blender", "handbrake" };
-            foreach (var p in visibleCandidateProcesses)
+            var backgroundApps = new HashSet<string> { "steam", "epicgameslauncher", "qbittorrent", "utorrent", "idman", "blender", "handbrake" };
+            foreach (var p in allProcesses)
             {
                 try
                 {
-                    if (backgroundSystemApps.Contains(p.ProcessName.ToLowerInvariant()))
+                    if (backgroundApps.Contains(p.ProcessName.ToLowerInvariant()))
                     {
                         // Prevents a duplicate when a listed background app also has a visible
                         // window and was added in the first pass.
