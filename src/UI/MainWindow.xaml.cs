@@ -813,7 +813,7 @@ namespace AutoShutdown.UI
             // A fixed height keeps the card the same size when switching between panels of
             // different content height.
             var timingPanelContainer = new Grid { Margin = new Thickness(0, 8, 0, 0), Height = 114 };
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < _modePanels.Length; i++)
             {
                 timingPanelContainer.Children.Add(_modePanels[i]);
             }
@@ -874,7 +874,7 @@ namespace AutoShutdown.UI
             if (_isRunning) return;
             _currentMode = index;
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < _modePanels.Length; i++)
             {
                 bool isActive = (i == index);
                 var pill = _modeTabs[i];
@@ -1888,7 +1888,7 @@ namespace AutoShutdown.UI
         public void SelectModeExternal(int mode)
         {
             // Only 0..4 are accepted, matching the five mode panels.
-            if (mode >= 0 && mode < 5)
+            if (mode >= 0 && mode < _modePanels.Length)
             {
                 SelectMode(mode);
             }
