@@ -54,7 +54,7 @@ namespace AutoShutdown.UI
         {
             Grid rootGrid = new Grid();
 
-            // 1. Main display box matching existing streak input
+            // 1. Main display box, styled like the other input boxes
             _displayBox = new Border
             {
                 Background = new SolidColorBrush(ModernTheme.BgInput),
