@@ -348,7 +348,7 @@ namespace AutoShutdown.UI
 
             if (!logoLoaded)
             {
-                // Failsafe gradyan fallback ikonu
+                // Logo yüklenemezse yedek simge
                 logoBorder.Child = new TextBlock
                 {
                     Text = "⏰",
