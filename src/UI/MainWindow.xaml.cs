@@ -2155,7 +2155,6 @@ namespace AutoShutdown.UI
                         // Clearing this lets the warning window appear again before the next day's
                         // run.
                         _warningShown = false;
-                        _isRunning = true;
                         return;
                     }
                     else
@@ -2216,7 +2215,6 @@ namespace AutoShutdown.UI
                     if (_chkIdleRecurring != null && _chkIdleRecurring.IsChecked == true)
                     {
                         PowerService.Execute(_selectedAction, true);
-                        _isRunning = true; // İzlemeyi sürdür
                         _warningShown = false;
                         _idleActionDone = true;
                     }
